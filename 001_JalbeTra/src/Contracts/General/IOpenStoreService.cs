@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace JalbeTra.Contracts.General
+{
+   /// <summary>
+   /// Platform specific store launcher.
+   /// </summary>
+   public interface IOpenStoreService
+    {
+        Task OpenStore();
+    }
+}
