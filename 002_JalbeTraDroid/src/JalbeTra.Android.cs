@@ -1,3 +1,7 @@
+[assembly: global::Xamarin.Forms.Dependency(typeof(global::JalbeTra.Droid.Services.General.ImageCompression))]
+[assembly: global::Xamarin.Forms.Dependency(typeof(global::JalbeTra.Droid.Services.General.OpenStoreService))]
+[assembly: global::Xamarin.Forms.Dependency(typeof(global::JalbeTra.Droid.Services.General.ReadWrieExtStoragePermissionService))]
+
 namespace JalbeTra.Droid
 {
 	public partial class Resource

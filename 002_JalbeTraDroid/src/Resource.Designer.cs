@@ -5,6 +5,15 @@ namespace JalbeTra.Droid {
 	
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource {
+		public partial class Style {
+            static Style() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Style() {
+            }
+        }
+
 		static Resource() {
 			Android.Runtime.ResourceIdManager.UpdateIdValues();
 		}

@@ -135,7 +135,7 @@ namespace JalbeTra.ApiClient
         /// T needs a public parameterless constructor because RestSharp creates it during
         /// deserialization.
         /// </summary>
-        public async Task<IRestResponse<T>> ExecuteGet<T>(string resource, IDictionary<string, string> urlSegments) where T : new()
+        public async Task<IRestResponse<T>> ExecuteGet<T>(string resource, IDictionary<string, string> urlSegments = null) where T : new()
         {
             var client = await this.GetSecuredRestClient();
 

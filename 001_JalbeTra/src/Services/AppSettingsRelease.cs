@@ -1,7 +1,8 @@
 namespace JalbeTra.Services
 {
     /// <summary>
-    /// Points the app at the production API; the URL cannot be changed at runtime.
+    /// Points the app at the production API, or at the address in the environment variable
+    /// CC_API_URL when it is set; the URL cannot be changed at runtime.
     /// </summary>
     public class AppSettingsRelease : IAppSettings
     {
@@ -11,6 +12,6 @@ namespace JalbeTra.Services
             private set { ccApiUrl = value; }
         }
 
-        string ccApiUrl = "https://production-api.example"; 
+        string ccApiUrl = System.Environment.GetEnvironmentVariable("CC_API_URL") ?? "https://production-api.example";
     }
 }

@@ -2,6 +2,7 @@ using JalbeTra.Contracts.Data;
 using JalbeTra.Contracts.Enums;
 using JalbeTra.Contracts.General;
 using JalbeTra.Models;
+using JalbeTra.Views;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -1,4 +1,5 @@
 using JalbeTra.Models;
+using JalbeTra.Views;
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;

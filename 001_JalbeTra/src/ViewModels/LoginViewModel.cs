@@ -1,6 +1,7 @@
 using JalbeTra.Contracts.Data;
 using JalbeTra.Contracts.General;
 using JalbeTra.Models;
+using JalbeTra.Views;
 using JalbeTra.Services;
 using Microsoft.AppCenter.Crashes;
 using System;

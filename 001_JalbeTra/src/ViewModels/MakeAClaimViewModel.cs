@@ -1,8 +1,8 @@
 using JalbeTra.Contracts.Data;
 using JalbeTra.Contracts.Enums;
 using JalbeTra.Contracts.General;
-using JalbeTra.Contracts.Services;
 using JalbeTra.Models;
+using JalbeTra.Views;
 using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.Generic;

@@ -5,13 +5,12 @@ using Xamarin.Forms.Xaml;
 namespace JalbeTra.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class MakeAClaimPage : ContentPage
+    public partial class ItemDetailPage : ContentPage
     {
-        public MakeAClaimPage()
+        public ItemDetailPage()
         {
-            // Builds the compiled XAML layout; its bindings resolve against whatever
-            // BindingContext is assigned.
             InitializeComponent();
+            BindingContext = new ItemDetailViewModel();
         }
     }
 }
