@@ -5,6 +5,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using JalbeTra.ApiClient;
+using JalbeTra.Services.General;
 using Microsoft.AspNetCore.Builder;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -38,6 +40,22 @@ public sealed class RunningApp : IDisposable
         DeviceUser.Online = true;
         DeviceUser.ChosenFile = null;
         DeviceUser.GrantsPermissions = true;
+    }
+
+    /// <summary>A token from the server, stored on the device as a sign-in left it.</summary>
+    public Token StoreToken(bool rememberMe, string expires = null)
+    {
+        var token = new ApiClientBearerAuth("Passw0rd!", "anna", Environment.GetEnvironmentVariable("CC_API_URL")).GetAuthToken().Result;
+        token.RememberMe = rememberMe;
+        token.Expires = expires ?? token.Expires;
+        new AppUserService().SaveAuthTokenToSecureStorage(token).Wait();
+        return token;
+    }
+
+    public static Token StoredToken()
+    {
+        var json = SecureStorage.GetAsync("auth_token").Result;
+        return json == null ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<Token>(json);
     }
 
     public RunningApp Launch()
@@ -76,6 +94,9 @@ public sealed class RunningApp : IDisposable
 
     static IEnumerable<Element> Descendants(Element element) =>
         new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
+
+    /// <summary>The message the page's popup shows, or null while it is closed.</summary>
+    public string PopupMessage => OnMain(() => All<JalbeTra.CustomControls.PopUpLayoutView>().Where(p => p.IsOpen).Select(p => p.PopUpLayoutMessage).FirstOrDefault());
 
     public void Tap(Button button) => OnMain(() => ((IButtonController)button).SendClicked());
 
