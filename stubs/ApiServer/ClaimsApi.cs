@@ -169,6 +169,10 @@ public static class ClaimsApi
                         Content = content.ToArray(),
                     });
                 }
+                // A claim over what its plan has left is refused.
+                var available = Balances(Me(context), MyClaims(context), new JsonObject())[claim.PlanType == "PHSP" ? "CurrentYearTotalHsaAvailableAmount" : "CurrentYearTotalWellnessAvailableAmount"];
+                if (claim.Details.Sum(d => d.Amount) > (decimal)available)
+                    return Results.BadRequest(new { Message = "Claimed amount is more than the available amount" });
                 data.Claims.Add(claim);
             }
             var employee = Balances(Me(context), MyClaims(context), new JsonObject());

@@ -22,6 +22,8 @@ namespace JalbeTra.Views
             viewModel = AppContainer.Resolve<MakeAClaimViewModel>();
             BindingContext = viewModel;
             InitializeComponent();
+            // Each claim item is built by g, the item's template.
+            BindableLayout.SetItemTemplate(AccordionClaimItems, new DataTemplate(new g().LoadDataTemplate));
         }
 
         #region Overrides

@@ -8,9 +8,4 @@ namespace JalbeTra.Resources.Fonts.FontAwesome
         public const string FileCircleCheck = "\uf573";
         public const string ArrowRightLong = "\uf30b";
     }
-
-    public static class FontAwesomeSolid
-    {
-        public const string UpDown = "\uf338";
-    }
 }
