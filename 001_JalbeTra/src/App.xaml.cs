@@ -1,6 +1,7 @@
 using System;
 using JalbeTra.Bootstrap;
 using JalbeTra.Contracts.General;
+using JalbeTra.Services;
 using JalbeTra.Views;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
@@ -33,6 +34,7 @@ namespace JalbeTra
             Routing.RegisterRoute("ClaimDocumentsPage", typeof(ClaimDocumentsPage));
             Routing.RegisterRoute("ClaimSubmissionSuccessPage", typeof(ClaimSubmissionSuccessPage));
             Routing.RegisterRoute("Welcome", typeof(WelcomePage));
+            DependencyService.Register<MockDataStore>();
 
             // Routes are registered before the container is filled; both must finish before any
             // Resolve call.
