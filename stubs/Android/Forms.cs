@@ -126,14 +126,13 @@ namespace Xamarin.Forms.Platform.Android
         protected void LoadApplication(Application application)
         {
             this.application = application;
+            // Every navigation changes the Shell's CurrentState; the page is shown once the
+            // navigation has settled.
             if (application.MainPage is Shell shell)
-            {
-                shell.Navigated += (sender, e) => ShowCurrentPage();
                 shell.PropertyChanged += (sender, e) =>
                 {
                     if (e.PropertyName == nameof(Shell.CurrentState)) Device.BeginInvokeOnMainThread(ShowCurrentPage);
                 };
-            }
             ShowCurrentPage();
         }
 
