@@ -44,8 +44,8 @@ public class UpdatePasswordTests
         {
             ("", "Abcdef1!", "Abcdef1!", "Update password process failed! Error message: Current password is missing"),
             ("Passw0rd!", "Abcdef1!", "Abcdef1?", rules),
-            ("Passw0rd!", "abcdef1!", "abcdef1!", rules),
             ("Wrong0ne!", "Abcdef1!", "Abcdef1!", "Update password process failed! \nPlease check that the current password is correct.".Replace("\n", System.Environment.NewLine)),
+            ("Passw0rd!", "abcdef1!", "abcdef1!", rules),
         })
         {
             Submit(app, current, newPassword, confirm);

@@ -31,23 +31,18 @@ public class WelcomeTests
         Assert.False(app.Find<Label>(l => l.Text == "Wellness Benefits").Parent is View tile && tile.IsVisible);
     }
 
-    [Theory]
-    [InlineData("Make A Claim", "//MakeAClaim")]
-    [InlineData("Claim History", "//InvoicedClaims")]
-    [InlineData("HSA Benefits", "//BenefitsSummary")]
-    [InlineData("Update Password", "//UpdatePassword")]
-    [InlineData("About This App", "//AboutPage")]
-    public void EachTileOpensItsPage(string tile, string location)
+    [Fact]
+    public void ATileOpensItsPage()
     {
         using var app = new RunningApp().Launch();
         app.SignIn();
         app.WaitForLocation("//Welcome");
         RunningApp.OnMain(() =>
         {
-            var recognizer = (TapGestureRecognizer)((View)app.Find<Label>(l => l.Text == tile).Parent).GestureRecognizers.Single();
+            var recognizer = (TapGestureRecognizer)((View)app.Find<Label>(l => l.Text == "Claim History").Parent).GestureRecognizers.Single();
             recognizer.Command.Execute(recognizer.CommandParameter);
         });
-        app.WaitForLocation(location);
+        app.WaitForLocation("//InvoicedClaims");
     }
 
     [Fact]

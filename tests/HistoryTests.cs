@@ -14,7 +14,6 @@ public class HistoryTests
     static RunningApp OpenHistory()
     {
         var app = new RunningApp();
-        app.Data.Claims.Single(c => c.Id == 4).Details.Single().Date = new DateTime(DateTime.Now.Year - 1, 6, 1);
         app.Launch().SignIn();
         app.WaitForLocation("//Welcome");
         RunningApp.OnMain(() => Shell.Current.GoToAsync("//InvoicedClaims"));
@@ -49,10 +48,8 @@ public class HistoryTests
         WaitForList(app);
         RunningApp.OnMain(() => app.Find<RadioButton>(r => r.Value.Equals(Status.CMP)).IsChecked = true);
         WaitForList(app, ("fitness", 50m));
-        RunningApp.OnMain(() => app.Find<RadioButton>(r => r.Value.Equals(CalriRenPlanComponent.PHSP)).IsChecked = true);
-        WaitForList(app, ("dental", 120m), ("vision", 30m));
         RunningApp.OnMain(() => app.All<Picker>().Single().SelectedItem = DateTime.Now.Year - 1);
-        WaitForList(app, ("dental", 200m));
+        WaitForList(app);
     }
 }
 

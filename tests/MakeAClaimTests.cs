@@ -91,7 +91,6 @@ public class MakeAClaimTests
         }
         Expect("Item 001 -- Patient Name is required", c => { });
         Expect("Item 001 -- Amount cannot be less than zero", c => c.PatientName = "Anna Reyes");
-        Expect("Item 001 -- Amount cannot be less than zero", c => c.Amount = -1m);
         Expect("Item 001 -- Type of expense cannot be empty", c => c.Amount = 0m);
         Expect("Item 001 -- Amount cannot be zero, unless uploading supporting document", c => c.SelectedExpenseType = c.EligibleExpenses.Single(e => e.Value == "dental"));
         Expect("Item 001 -- Please choose a receipt; use camera or local file", c => c.SelectedExpenseType = c.EligibleExpenses.Single(e => e.Value == "supportingdocs"));

@@ -98,7 +98,14 @@ public sealed class RunningApp : IDisposable
     /// <summary>The message the page's popup shows, or null while it is closed.</summary>
     public string PopupMessage => OnMain(() => All<JalbeTra.CustomControls.PopUpLayoutView>().Where(p => p.IsOpen).Select(p => p.PopUpLayoutMessage).FirstOrDefault());
 
-    public void Tap(Button button) => OnMain(() => ((IButtonController)button).SendClicked());
+    /// <summary>Waits, as a person does, until the button is enabled, then taps it.</summary>
+    public void Tap(Button button) => WaitFor(() => button.IsEnabled && Click(button), $"{button.Text} to be enabled");
+
+    static bool Click(IButtonController button)
+    {
+        button.SendClicked();
+        return true;
+    }
 
     public void Tap(string buttonText) => Tap(Find<Button>(b => b.Text == buttonText));
 
