@@ -5,15 +5,7 @@ using Xunit;
 
 public class UpdatePasswordTests
 {
-    static RunningApp OpenUpdatePassword()
-    {
-        var app = new RunningApp().Launch();
-        app.SignIn();
-        app.WaitForLocation("//Welcome");
-        RunningApp.OnMain(() => Shell.Current.GoToAsync("//UpdatePassword"));
-        app.WaitForLocation("//UpdatePassword");
-        return app;
-    }
+    static RunningApp OpenUpdatePassword() => new RunningApp().Launch().SignInAndGoTo("//UpdatePassword");
 
     static void Submit(RunningApp app, string current, string newPassword, string confirm)
     {

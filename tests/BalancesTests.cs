@@ -61,11 +61,7 @@ public class BenefitsSummaryTests
     [Fact]
     public void TheSummaryShowsEachPlansAmountsAsTheServerHasThem()
     {
-        using var app = new RunningApp().Launch();
-        app.SignIn();
-        app.WaitForLocation("//Welcome");
-        RunningApp.OnMain(() => Shell.Current.GoToAsync("//BenefitsSummary"));
-        app.WaitForLocation("//BenefitsSummary");
+        using var app = new RunningApp().Launch().SignInAndGoTo("//BenefitsSummary");
         app.WaitFor(() => app.ViewModel<BenefitsSummaryViewModel>().CurrentYearTotalHsaAmount == 1500m, "the amounts");
         var summary = app.ViewModel<BenefitsSummaryViewModel>();
         Assert.Equal(new[] { 1500m, 100m, 80m, 150m, 1370m }, new[] { summary.CurrentYearTotalHsaAmount, summary.CurrentYearHsaCarryOverAmount, summary.CurrentYearHsaPendingAmount, summary.CurrentYearHsaClaimsAmount, summary.CurrentYearTotalAvailableHsaAmount });

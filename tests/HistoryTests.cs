@@ -11,15 +11,7 @@ using Xunit;
 
 public class HistoryTests
 {
-    static RunningApp OpenHistory()
-    {
-        var app = new RunningApp();
-        app.Launch().SignIn();
-        app.WaitForLocation("//Welcome");
-        RunningApp.OnMain(() => Shell.Current.GoToAsync("//InvoicedClaims"));
-        app.WaitForLocation("//InvoicedClaims");
-        return app;
-    }
+    static RunningApp OpenHistory() => new RunningApp().Launch().SignInAndGoTo("//InvoicedClaims");
 
     static (string, decimal)[] Listed(RunningApp app) => RunningApp.OnMain(() =>
         app.All<CollectionView>().Single().ItemsSource.Cast<ClaimDetails>().Select(c => (c.ExpenseType, c.Amount.Value)).ToArray());
@@ -57,11 +49,7 @@ public class ClaimDocumentsTests
 {
     static RunningApp OpenDocuments(int claimQueueId)
     {
-        var app = new RunningApp().Launch();
-        app.SignIn();
-        app.WaitForLocation("//Welcome");
-        RunningApp.OnMain(() => Shell.Current.GoToAsync($"//InvoicedClaims/ClaimDocumentsPage?ClaimQueueId={claimQueueId}"));
-        app.WaitForLocation("//InvoicedClaims/ClaimDocumentsPage");
+        var app = new RunningApp().Launch().SignInAndGoTo($"//InvoicedClaims/ClaimDocumentsPage?ClaimQueueId={claimQueueId}", "//InvoicedClaims/ClaimDocumentsPage");
         app.WaitFor(() => app.ViewModel<ClaimDocumentsViewModel>().Items.Count > 0, "the documents");
         return app;
     }

@@ -23,11 +23,7 @@ public class MakeAClaimTests
     {
         var app = new RunningApp();
         arrange?.Invoke(app);
-        app.Launch();
-        app.SignIn();
-        app.WaitForLocation("//Welcome");
-        RunningApp.OnMain(() => Shell.Current.GoToAsync("//MakeAClaim"));
-        app.WaitForLocation("//MakeAClaim");
+        app.Launch().SignInAndGoTo("//MakeAClaim");
         if (arrange == null)
             app.WaitFor(() => app.ViewModel<MakeAClaimViewModel>().ModelViewTotalAvailableAmount == 1370m, "the balance");
         return app;

@@ -120,6 +120,16 @@ public sealed class RunningApp : IDisposable
         Tap("Login");
     }
 
+    /// <summary>Signs in, waits for Welcome, then goes to the route and waits until its location is shown.</summary>
+    public RunningApp SignInAndGoTo(string route, string location = null)
+    {
+        SignIn();
+        WaitForLocation("//Welcome");
+        OnMain(() => Shell.Current.GoToAsync(route));
+        WaitForLocation(location ?? route);
+        return this;
+    }
+
     public void Dispose()
     {
         if (Activity != null) OnMain(() => Activity.PerformStop());
