@@ -38,8 +38,10 @@ public class UpdatePasswordTests
             ("Passw0rd!", "Abcdef1!", "Abcdef1?", rules),
             ("Wrong0ne!", "Abcdef1!", "Abcdef1!", "Update password process failed! \nPlease check that the current password is correct.".Replace("\n", System.Environment.NewLine)),
             ("Passw0rd!", "abcdef1!", "abcdef1!", rules),
+            ("Passw0rd!", "rainy2027", "rainy2027", rules),
         })
         {
+            app.ClosePopup();
             Submit(app, current, newPassword, confirm);
             app.WaitFor(() => app.PopupMessage == message, message);
         }

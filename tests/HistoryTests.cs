@@ -47,9 +47,11 @@ public class HistoryTests
 
 public class ClaimDocumentsTests
 {
-    static RunningApp OpenDocuments(int claimQueueId)
+    static RunningApp OpenDocuments(int claimQueueId, Action<ClaimsData> change = null)
     {
-        var app = new RunningApp().Launch().SignInAndGoTo($"//InvoicedClaims/ClaimDocumentsPage?ClaimQueueId={claimQueueId}", "//InvoicedClaims/ClaimDocumentsPage");
+        var app = new RunningApp();
+        change?.Invoke(app.Data);
+        app.Launch().SignInAndGoTo($"//InvoicedClaims/ClaimDocumentsPage?ClaimQueueId={claimQueueId}", "//InvoicedClaims/ClaimDocumentsPage");
         app.WaitFor(() => app.ViewModel<ClaimDocumentsViewModel>().Items.Count > 0, "the documents");
         return app;
     }
@@ -75,11 +77,16 @@ public class ClaimDocumentsTests
     [Fact]
     public void APdfIsNotShownAndAMissingDocumentIsReported()
     {
-        using var app = OpenDocuments(1);
-        Tap(app, 2);
-        app.WaitFor(() => app.PopupMessage?.StartsWith("Showing a PDF type using a modal is not currently supported") == true, "the PDF message");
+        using var app = OpenDocuments(1, data => data.Claims[0].Details.Add(new ClaimDetail { ClaimId = 9, FileName = "receipt9.pdf" }));
+        foreach (var documentId in new[] { 2, 9, 2 })
+        {
+            app.ClosePopup();
+            Tap(app, documentId);
+            app.WaitFor(() => app.PopupMessage?.StartsWith("Showing a PDF type using a modal is not currently supported") == true, "the PDF message");
+        }
         Assert.False(app.Page.FindByName<SfPopupLayout>("docImagePopUp").IsOpen);
 
+        app.ClosePopup();
         app.Data.Claims[0].Details[0].ClaimId = 99;
         Tap(app, 1);
         app.WaitFor(() => app.PopupMessage == "App was not able to download the image. File was not found!", "the not-found message");

@@ -98,6 +98,9 @@ public sealed class RunningApp : IDisposable
     /// <summary>The message the page's popup shows, or null while it is closed.</summary>
     public string PopupMessage => OnMain(() => All<JalbeTra.CustomControls.PopUpLayoutView>().Where(p => p.IsOpen).Select(p => p.PopUpLayoutMessage).FirstOrDefault());
 
+    /// <summary>Closes the open popup as its close button does.</summary>
+    public void ClosePopup() => OnMain(() => All<JalbeTra.CustomControls.PopUpLayoutView>().Where(p => p.IsOpen).ToList().ForEach(p => p.IsOpen = false));
+
     /// <summary>Waits, as a person does, until the button is enabled, then taps it.</summary>
     public void Tap(Button button) => WaitFor(() => button.IsEnabled && Click(button), $"{button.Text} to be enabled");
 

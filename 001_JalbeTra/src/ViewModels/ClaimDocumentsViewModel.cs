@@ -122,6 +122,7 @@ namespace JalbeTra.ViewModels
 
         private async Task GetDocStreamOfSelectedItem(int documentId, string fileType)
         {
+            ShowPopUp = false;
             // The work runs on a thread-pool thread, so bound properties are raised off the UI
             // thread.
             await Task.Run(async () =>

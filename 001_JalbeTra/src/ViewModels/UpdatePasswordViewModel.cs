@@ -143,6 +143,7 @@ namespace JalbeTra.ViewModels
         private async void ExecuteSubmit()
         {
             bool canNavigate = false;
+            ShowPopUp = false;
 
             // Checked before any work, so offline taps only show the message and never touch
             // IsBusy.
