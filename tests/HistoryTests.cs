@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -6,6 +7,7 @@ using JalbeTra.Contracts.Enums;
 using JalbeTra.Models;
 using JalbeTra.ViewModels;
 using Syncfusion.XForms.PopupLayout;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
@@ -19,14 +21,23 @@ public class HistoryTests
     static void WaitForList(RunningApp app, params (string, decimal)[] claims) =>
         app.WaitFor(() => !app.ViewModel<InvoicedClaimsViewModel>().IsBusy && Listed(app).SequenceEqual(claims), string.Join(", ", claims));
 
+    /// <summary>On a phone set to British English, which writes 31 December as 31/12.</summary>
     [Fact]
     public void HistoryListsThisYearsCompletedClaimsAndATapOpensTheirDocuments()
     {
-        using var app = OpenHistory();
-        WaitForList(app, ("dental", 120m), ("vision", 30m));
-        RunningApp.OnMain(() => app.All<CollectionView>().Single().SelectedItem = app.ViewModel<InvoicedClaimsViewModel>().Items.First());
-        app.WaitForLocation("//InvoicedClaims/ClaimDocumentsPage");
-        Assert.Equal(1, app.ViewModel<ClaimDocumentsViewModel>().ClaimQueueId);
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-GB");
+        try
+        {
+            using var app = OpenHistory();
+            WaitForList(app, ("dental", 120m), ("vision", 30m));
+            RunningApp.OnMain(() => app.All<CollectionView>().Single().SelectedItem = app.ViewModel<InvoicedClaimsViewModel>().Items.First());
+            app.WaitForLocation("//InvoicedClaims/ClaimDocumentsPage");
+            Assert.Equal(1, app.ViewModel<ClaimDocumentsViewModel>().ClaimQueueId);
+        }
+        finally
+        {
+            CultureInfo.DefaultThreadCurrentCulture = null;
+        }
     }
 
     [Fact]
@@ -34,6 +45,7 @@ public class HistoryTests
     {
         using var app = OpenHistory();
         WaitForList(app, ("dental", 120m), ("vision", 30m));
+        var changes = RunningApp.ChangeThreads(app.ViewModel<InvoicedClaimsViewModel>().Items);
         RunningApp.OnMain(() => app.Find<RadioButton>(r => r.Value.Equals(Status.ISS)).IsChecked = true);
         WaitForList(app, ("vision", 80m));
         RunningApp.OnMain(() => app.Find<RadioButton>(r => r.Value.Equals(CalriRenPlanComponent.CCW)).IsChecked = true);
@@ -42,6 +54,12 @@ public class HistoryTests
         WaitForList(app, ("fitness", 50m));
         RunningApp.OnMain(() => app.All<Picker>().Single().SelectedItem = DateTime.Now.Year - 1);
         WaitForList(app);
+        Assert.NotEmpty(changes);
+        Assert.All(changes, Assert.True);
+
+        DeviceUser.Online = false;
+        RunningApp.OnMain(() => app.Find<RadioButton>(r => r.Value.Equals(Status.ISS)).IsChecked = true);
+        app.WaitFor(() => app.PopupMessage == "No internet connection!" && !app.ViewModel<InvoicedClaimsViewModel>().IsBusy, "the message and the refresh to stop");
     }
 }
 
@@ -72,6 +90,17 @@ public class ClaimDocumentsTests
         var content = new MemoryStream();
         ((StreamImageSource)image.Source).Stream(CancellationToken.None).Result.CopyTo(content);
         Assert.Equal(app.Data.Claims[0].Details[0].Content, content.ToArray());
+
+        var viewModel = app.ViewModel<ClaimDocumentsViewModel>();
+        var changes = RunningApp.ChangeThreads(viewModel.Items);
+        RunningApp.OnMain(() => app.All<RefreshView>().Single().IsRefreshing = true);
+        app.WaitFor(() => !viewModel.IsBusy && viewModel.Items.Count == 2, "the documents again");
+        Assert.NotEmpty(changes);
+        Assert.All(changes, Assert.True);
+
+        DeviceUser.Online = false;
+        RunningApp.OnMain(() => app.All<RefreshView>().Single().IsRefreshing = true);
+        app.WaitFor(() => app.PopupMessage == "No internet connection!" && !viewModel.IsBusy, "the message and the refresh to stop");
     }
 
     [Fact]

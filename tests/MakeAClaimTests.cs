@@ -35,6 +35,8 @@ public class MakeAClaimTests
     static void FillNewestItem(RunningApp app, string expenseText, decimal amount, string patient, string receiptPath)
     {
         var item = ClaimItems(app).Last();
+        var claim = RunningApp.OnMain(() => (ClaimDetailsViewModel)item.BindingContext);
+        var shown = claim.SelectedFileImageSource;
         RunningApp.OnMain(() =>
         {
             var picker = app.All<Picker>(item).Single();
@@ -44,8 +46,7 @@ public class MakeAClaimTests
         });
         DeviceUser.ChosenFile = receiptPath;
         app.Tap(app.All<Button>(item).Single(b => b.Text == "File"));
-        var claim = RunningApp.OnMain(() => (ClaimDetailsViewModel)item.BindingContext);
-        app.WaitFor(() => claim.SelectedFileImageSource != null || claim.ShowPopUp, "the receipt");
+        app.WaitFor(() => claim.SelectedFileImageSource != shown || claim.ShowPopUp, "the receipt");
     }
 
     [Fact]
@@ -67,6 +68,17 @@ public class MakeAClaimTests
         app.Tap("View Available Benefits");
         app.WaitForLocation("//BenefitsSummary");
         app.WaitFor(() => app.ViewModel<BenefitsSummaryViewModel>().CurrentYearHsaPendingAmount == 122.50m, "the claim to show as pending");
+    }
+
+    [Fact]
+    public void AnEmployeeWithOnlyTheWellnessPlanClaimsFromIt()
+    {
+        using var app = OpenMakeAClaim(a => a.Data.Employees.Single(e => e.UserName == "anna").Components = "CCW");
+        var viewModel = app.ViewModel<MakeAClaimViewModel>();
+        app.WaitFor(() => viewModel.ModelViewTotalAvailableAmount == 450m, "the wellness balance");
+        Assert.True(viewModel.IsCcwClaimingSelected);
+        app.Tap("Add New Claim Item");
+        Assert.Equal(new[] { "fitness", "supportingdocs" }, viewModel.Items.Single().EligibleExpenses.Select(e => e.Value));
     }
 
     static string ItemMessage(RunningApp app) => RunningApp.OnMain(() => ((ClaimDetailsViewModel)ClaimItems(app).Last().BindingContext).ViewModelProcessMessage);
@@ -185,6 +197,11 @@ public class MakeAClaimTests
         }
 
         var random = new Random(1);
+        var unreadable = new byte[600_000];
+        random.NextBytes(unreadable);
+        FillNewestItem(app, "Dental", 10m, "Anna Reyes", Receipt("scan.jpg", unreadable));
+        Assert.Equal(unreadable, RunningApp.OnMain(() => claim.ParseClaimDetailsFromViewModel().Document));
+
         using var bitmap = new SkiaSharp.SKBitmap(600, 600);
         for (var x = 0; x < 600; x++)
             for (var y = 0; y < 600; y++)

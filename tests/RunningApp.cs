@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -100,6 +101,14 @@ public sealed class RunningApp : IDisposable
 
     /// <summary>Closes the open popup as its close button does.</summary>
     public void ClosePopup() => OnMain(() => All<JalbeTra.CustomControls.PopUpLayoutView>().Where(p => p.IsOpen).ToList().ForEach(p => p.IsOpen = false));
+
+    /// <summary>For each change to the list, whether it came on the main thread, as a phone's list view needs.</summary>
+    public static List<bool> ChangeThreads(INotifyCollectionChanged list)
+    {
+        var onMain = new List<bool>();
+        list.CollectionChanged += (sender, e) => { lock (onMain) onMain.Add(Android.OS.Looper.MainLooper.IsCurrentThread); };
+        return onMain;
+    }
 
     /// <summary>Waits, as a person does, until the button is enabled, then taps it.</summary>
     public void Tap(Button button) => WaitFor(() => button.IsEnabled && Click(button), $"{button.Text} to be enabled");

@@ -50,8 +50,8 @@ namespace JalbeTra.Droid.Services.General
 				if (data != null)
 				{
 					// DecodeByteArray returns null for bytes it cannot decode, so the Compress
-					// call below would then throw.
-					global::Android.Graphics.Bitmap bitmap = global::Android.Graphics.BitmapFactory.DecodeByteArray(data, 0, data.Length);
+					// call below would then throw. The decoded bitmap is released once compressed.
+					using global::Android.Graphics.Bitmap bitmap = global::Android.Graphics.BitmapFactory.DecodeByteArray(data, 0, data.Length);
 					using (global::System.IO.MemoryStream stream = new global::System.IO.MemoryStream())
 					{
 						// Output is always JPEG whatever the input format; Android accepts quality
@@ -83,13 +83,20 @@ namespace JalbeTra.Droid.Services.General
 		{
 			get
 			{
-				// Every entry is a runtime permission, so each is requested from the user; entries
-				// not known to the device's Android version are not granted there.
+				// Every entry is a runtime permission, so each is requested from the user. Android 13
+				// replaced the storage permissions with the media-images one, so only the set that
+				// the device's Android version knows is asked for.
 				global::System.Collections.Generic.List<(string androidPermission, bool isRuntime)> permissions = new global::System.Collections.Generic.List<(string androidPermission, bool isRuntime)>();
-				permissions.Add(("android.permission.READ_EXTERNAL_STORAGE", true));
-				permissions.Add(("android.permission.WRITE_EXTERNAL_STORAGE", true));
+				if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.Tiramisu)
+				{
+					permissions.Add(("android.permission.READ_EXTERNAL_STORAGE", true));
+					permissions.Add(("android.permission.WRITE_EXTERNAL_STORAGE", true));
+				}
 				permissions.Add(("android.permission.CAMERA", true));
-				permissions.Add(("android.permission.READ_MEDIA_IMAGES", true));
+				if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Tiramisu)
+				{
+					permissions.Add(("android.permission.READ_MEDIA_IMAGES", true));
+				}
 				return permissions.ToArray();
 			}
 		}

@@ -1,5 +1,5 @@
 // Stand-in for the Android OS (the host; no Android here): the activity lifecycle, the main
-// looper that runs the UI thread, bundles, permissions and resource ids.
+// looper that runs the UI thread, bundles, the OS version, permissions and resource ids.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -55,6 +55,14 @@ namespace Android.App
 namespace Android.OS
 {
     public class Bundle { }
+
+    public enum BuildVersionCodes { Tiramisu = 33 }
+
+    public static class Build
+    {
+        /// <summary>The phone runs the Android version that the manifest targets.</summary>
+        public static class VERSION { public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu; }
+    }
 
     /// <summary>The UI thread's message loop: work posted to it runs one item at a time on that thread.</summary>
     public sealed class Looper

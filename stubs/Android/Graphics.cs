@@ -4,13 +4,15 @@ using SkiaSharp;
 
 namespace Android.Graphics
 {
-    public class Bitmap
+    public class Bitmap : System.IDisposable
     {
         public enum CompressFormat { Jpeg, Png, Webp }
 
         readonly SKBitmap bitmap;
 
         internal Bitmap(SKBitmap bitmap) { this.bitmap = bitmap; }
+
+        public void Dispose() => bitmap.Dispose();
 
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {

@@ -27,7 +27,7 @@ namespace JalbeTra.Services
                     EmployeeId = null,
                     EntityType = "Employee",
                     Description = $"We are working hard to process {DateTime.Now.Year - 1} claims. Your " +
-                    $"new limit for 2024 will be available on Monday, Jan 15th, {DateTime.Now.Year}."
+                    $"new limit for {DateTime.Now.Year} will be available on Monday, Jan 15th, {DateTime.Now.Year}."
                 }
             };
 

@@ -77,9 +77,9 @@ namespace JalbeTra.Services
         {
             var apiClientBearerAuth = new ApiClientBearerAuth(appUserService.AccessToken, appSettings.CCApiUrl);
             var url = $"api/EmployeeClaimsQueues/{planType}/Employee/{skip}/{take}";
-            // from and to are read with .Value, so passing null for either throws
-            // InvalidOperationException before any request is sent.
-            url = $"{url}?from={from.Value.ToString()}&to={to.Value.ToString()}";
+            // Dates go in the sortable ISO form, whatever the phone's culture; a null date is sent
+            // empty.
+            url = $"{url}?from={from?.ToString("s")}&to={to?.ToString("s")}";
 
 
             var response = await apiClientBearerAuth.ExecuteGet<EmployeeClaimsQueue>(url);

@@ -14,7 +14,7 @@ namespace JalbeTra.ValueConverters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (targetType == typeof(CalriRenPlanComponent))
+            if (targetType == typeof(string))
             {
                 return ((CalriRenPlanComponent)value).ToString();
             }

@@ -54,13 +54,14 @@ namespace JalbeTra.ViewModels
         }
 
         /// <summary>
-        /// The ref value is copied before Task.Run, so only the local copy is updated: the caller's
-        /// field stays unchanged and no notification is raised, because the copy equals the value.
+        /// A ref cannot reach into Task.Run, so the caller's field takes the value at once; the task
+        /// compares the copied old value with it and raises the notification when they differ.
         /// </summary>
         protected Task<bool> SetPropertyTask<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "", Action onChanged = null)
         {
             T _backingStore = backingStore;
             T _value = value;
+            backingStore = value;
             string _propertyName = propertyName;
             Action _onChanged = onChanged;
             return Task.Run(() => this.SetProperty(ref _backingStore, _value, _propertyName, _onChanged));

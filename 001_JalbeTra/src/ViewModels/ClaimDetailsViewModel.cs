@@ -246,20 +246,19 @@ namespace JalbeTra.ViewModels
                         var selectedFileStream = await photo.OpenReadAsync();
                         this.FileName = photo.FileName;
                         byte[] imageFileBuffer = await this.GetBytes(selectedFileStream);
-                        // When compression returns null, the previous buffer is kept, so the
-                        // document sent can differ from the image on screen.
+                        // Compression returns null only for an empty file; the previous buffer is
+                        // then kept.
                         byte[] compressedImageBuffer = this.ComporessImage(imageFileBuffer);
                         if (compressedImageBuffer != null)
                         {
                             this.selectedFileImageBuffer = compressedImageBuffer;
                         }
 
-                        // The stream was read to the end by GetBytes, so it is rewound before the
-                        // image preview reads it again.
+                        // The stream was read to the end by GetBytes, so it is rewound.
                         selectedFileStream.Position = 0;
-                        // The preview keeps a reference to this open stream and reads from it each
-                        // time the factory is called.
-                        this.SelectedFileImageSource = ImageSource.FromStream(() => selectedFileStream);
+                        // Each preview load gets its own stream over the file's bytes, since an
+                        // image source reads its stream to the end and disposes it.
+                        this.SelectedFileImageSource = ImageSource.FromStream(() => new MemoryStream(imageFileBuffer));
 
                         this.IsCameraOperating = true;
                     }
@@ -308,7 +307,7 @@ namespace JalbeTra.ViewModels
                         }
 
                         selectedFileStream.Position = 0;
-                        this.SelectedFileImageSource = ImageSource.FromStream(() => selectedFileStream);
+                        this.SelectedFileImageSource = ImageSource.FromStream(() => new MemoryStream(imageFileBuffer));
                         this.IsCameraOperating = true;
                     }
                 }
@@ -371,7 +370,7 @@ namespace JalbeTra.ViewModels
                         }
 
                         selectedFileStream.Position = 0;
-                        this.SelectedFileImageSource = ImageSource.FromStream(() => selectedFileStream);
+                        this.SelectedFileImageSource = ImageSource.FromStream(() => new MemoryStream(imageFileBuffer));
                     }
                 }
             }
@@ -392,10 +391,11 @@ namespace JalbeTra.ViewModels
             }
 
             // Rewinds first because the stream may already have been read; the buffer is sized
-            // from Length, so the stream must support Length.
+            // from Length, so the stream must support Length. A read may return fewer bytes than
+            // asked, so the copy reads until the stream ends.
             stream.Position = 0;
             var buffer = new byte[stream.Length];
-            await stream.ReadAsync(buffer, 0, buffer.Length);
+            await stream.CopyToAsync(new MemoryStream(buffer));
             return buffer;
         }
 
@@ -420,13 +420,13 @@ namespace JalbeTra.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    // A failed compression is reported to App Center and the method returns null,
-                    // so callers keep whatever buffer they already held.
+                    // A failed compression is reported to App Center and the image is kept as it
+                    // was read.
                     Crashes.TrackError(ex);
                 }
             }
 
-            return compressedImageFileBuffer;
+            return compressedImageFileBuffer ?? data;
         }
     }
 }

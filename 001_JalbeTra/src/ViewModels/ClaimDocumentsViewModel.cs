@@ -180,12 +180,13 @@ namespace JalbeTra.ViewModels
 
         private async Task ExecuteLoadItemsCommand()
         {
-            // The connection check happens before the busy flag is set, so an offline tap leaves
-            // IsBusy unchanged.
+            // Offline, the busy flag that OnAppearing or a pull set is cleared, so the refresh
+            // indicator stops and a later pull can try again.
             if (!connectionService.IsConnected)
             {
                 ViewModelProcessMessage = "No internet connection!";
                 ShowPopUp = true;
+                IsBusy = false;
                 return;
             }
 
@@ -197,8 +198,9 @@ namespace JalbeTra.ViewModels
                 try
                 {
                     // The list is cleared first, so a failed or empty fetch leaves it empty rather
-                    // than stale.
-                    Items.Clear();
+                    // than stale. The bound list is changed on the main thread, as a phone's list view
+                    // needs.
+                    Device.BeginInvokeOnMainThread(() => Items.Clear());
                     var itemList = await employeeService.GetEmployeeClaimQueueDocumentsByClaimQueueId(ClaimQueueId);
                     if (itemList == null)
                     {
@@ -209,7 +211,7 @@ namespace JalbeTra.ViewModels
                     }
                     foreach (var item in itemList)
                     {
-                        Items.Add(item);
+                        Device.BeginInvokeOnMainThread(() => Items.Add(item));
                     }
                 }
                 catch (Exception ex)
@@ -243,7 +245,7 @@ namespace JalbeTra.ViewModels
                 return label;
             });
         }
-        private void GenerateContentTemplate(Stream documentStream)
+        private void GenerateContentTemplate(MemoryStream documentStream)
         {
             ContentTemplate = new DataTemplate(() =>
             {
@@ -251,9 +253,9 @@ namespace JalbeTra.ViewModels
                 {
                     Source = ImageSource.FromStream(() =>
                       {
-                          // Every image built from this template is handed the same stream
-                          // instance.
-                          return documentStream;
+                          // Each load gets its own stream over the document's bytes, since an
+                          // image source reads its stream to the end and disposes it.
+                          return new MemoryStream(documentStream.ToArray());
                       }),
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,

@@ -131,6 +131,7 @@ namespace JalbeTra.ViewModels
             {
                 LoginProcessMessage = "No internet connection!";
                 ShowPopUp = true;
+                IsBusy = false;
                 return;
             }
 
@@ -138,7 +139,8 @@ namespace JalbeTra.ViewModels
             {
                 try
                 {
-                    Items.Clear();
+                    // The bound list is changed on the main thread, as a phone's list view needs.
+                    Device.BeginInvokeOnMainThread(() => Items.Clear());
                     IsBusy = true;
                     ShowPopUp = false;
                     // Clearing the selection goes through the setter, which returns early on null,
@@ -161,7 +163,7 @@ namespace JalbeTra.ViewModels
                         // in the response are dropped.
                         if (claimDetail.Status == Status)
                         {
-                            Items.Add(claimDetail);
+                            Device.BeginInvokeOnMainThread(() => Items.Add(claimDetail));
                         }
                     }
                 }

@@ -207,10 +207,12 @@ namespace JalbeTra.ViewModels
                 if (appAnnouncements != null && appAnnouncements.Count >= 1)
                 {
                     announcements = appAnnouncements;
+                    OnPropertyChanged(nameof(Announcements));
+                    // The message starts afresh each time the page appears; descriptions are
+                    // appended one per line.
+                    LoginProcessMessage = string.Empty;
                     foreach (var announcement in appAnnouncements)
                     {
-                        // Descriptions are appended to whatever message is already there, one per
-                        // line.
                         LoginProcessMessage = LoginProcessMessage + announcement.Description + Environment.NewLine;
                     }
                     ShowPopUp = true;

@@ -466,12 +466,13 @@ namespace JalbeTra.ViewModels
                         }
                     }
 
-                    // When no plan is chosen yet, PHSP becomes the default. The field is set
-                    // directly, so no item clearing or change event happens until the
-                    // OnPropertyChanged(null) in OnAppearing.
+                    // When no plan is chosen yet, PHSP becomes the default, or CCW when only CCW has
+                    // eligible expenses. The fields are set directly, so no item clearing or change
+                    // event happens until the OnPropertyChanged(null) in OnAppearing.
                     if (!this.isCcwClaimingSelected && !this.isPhspClaimingSelected)
                     {
-                        this.isPhspClaimingSelected = true; 
+                        this.isPhspClaimingSelected = this.phspEligibleExpenses != null;
+                        this.isCcwClaimingSelected = this.phspEligibleExpenses == null;
                     }
                 }
                 catch (Exception ex)
