@@ -254,8 +254,6 @@ namespace JalbeTra.ViewModels
                             this.selectedFileImageBuffer = compressedImageBuffer;
                         }
 
-                        // The stream was read to the end by GetBytes, so it is rewound.
-                        selectedFileStream.Position = 0;
                         // Each preview load gets its own stream over the file's bytes, since an
                         // image source reads its stream to the end and disposes it.
                         this.SelectedFileImageSource = ImageSource.FromStream(() => new MemoryStream(imageFileBuffer));
@@ -306,7 +304,6 @@ namespace JalbeTra.ViewModels
                             this.selectedFileImageBuffer = compressedImageBuffer;
                         }
 
-                        selectedFileStream.Position = 0;
                         this.SelectedFileImageSource = ImageSource.FromStream(() => new MemoryStream(imageFileBuffer));
                         this.IsCameraOperating = true;
                     }
@@ -369,7 +366,6 @@ namespace JalbeTra.ViewModels
                             this.selectedFileImageBuffer = imageFileBuffer;
                         }
 
-                        selectedFileStream.Position = 0;
                         this.SelectedFileImageSource = ImageSource.FromStream(() => new MemoryStream(imageFileBuffer));
                     }
                 }

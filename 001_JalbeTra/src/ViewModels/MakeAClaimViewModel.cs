@@ -472,7 +472,7 @@ namespace JalbeTra.ViewModels
                     if (!this.isCcwClaimingSelected && !this.isPhspClaimingSelected)
                     {
                         this.isPhspClaimingSelected = this.phspEligibleExpenses != null;
-                        this.isCcwClaimingSelected = this.phspEligibleExpenses == null;
+                        this.isCcwClaimingSelected = !this.isPhspClaimingSelected;
                     }
                 }
                 catch (Exception ex)
