@@ -22,8 +22,8 @@ namespace JalbeTra.Views
             viewModel = AppContainer.Resolve<MakeAClaimViewModel>();
             BindingContext = viewModel;
             InitializeComponent();
-            // Each claim item is built by g, the item's template.
-            BindableLayout.SetItemTemplate(AccordionClaimItems, new DataTemplate(new g().LoadDataTemplate));
+            // Each claim item is built by ClaimItemTemplate.
+            BindableLayout.SetItemTemplate(AccordionClaimItems, new DataTemplate(new ClaimItemTemplate().LoadDataTemplate));
         }
 
         #region Overrides
@@ -43,7 +43,7 @@ namespace JalbeTra.Views
 
         #endregion Overrides
 
-        private sealed partial class g
+        private sealed class ClaimItemTemplate
         {
             /// <summary>
             /// Builds one claim entry for a data template; every binding below resolves against the
