@@ -59,12 +59,9 @@ namespace JalbeTra.ViewModels
         /// </summary>
         protected Task<bool> SetPropertyTask<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "", Action onChanged = null)
         {
-            T _backingStore = backingStore;
-            T _value = value;
+            T previousValue = backingStore;
             backingStore = value;
-            string _propertyName = propertyName;
-            Action _onChanged = onChanged;
-            return Task.Run(() => this.SetProperty(ref _backingStore, _value, _propertyName, _onChanged));
+            return Task.Run(() => this.SetProperty(ref previousValue, value, propertyName, onChanged));
         }
 
         #region INotifyPropertyChanged

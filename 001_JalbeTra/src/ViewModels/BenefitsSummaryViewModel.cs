@@ -153,7 +153,7 @@ namespace JalbeTra.ViewModels
                     this.ShowPopUp = false;
                     try
                     {
-                        Models.Employee loggedInEmployee = await this.employeeService.GetLoggedInEmployee();
+                        Employee loggedInEmployee = await this.employeeService.GetLoggedInEmployee();
 
                         if (loggedInEmployee == null)
                         {

@@ -19,11 +19,11 @@ namespace JalbeTra.Validation.ValidationRules
                 return false;
             }
 
-            string ic = value as string;
+            string email = value as string;
             var regEx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
 
             // A non-string T gives a null input here, and Regex.Match throws on null.
-            return regEx.Match(ic).Success;
+            return regEx.Match(email).Success;
         }
     }
 }
