@@ -1,6 +1,17 @@
-[assembly: global::Xamarin.Forms.Dependency(typeof(global::JalbeTra.Droid.Services.General.ImageCompression))]
-[assembly: global::Xamarin.Forms.Dependency(typeof(global::JalbeTra.Droid.Services.General.OpenStoreService))]
-[assembly: global::Xamarin.Forms.Dependency(typeof(global::JalbeTra.Droid.Services.General.ReadWrieExtStoragePermissionService))]
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Android.Graphics;
+using Android.OS;
+using JalbeTra.Contracts.General;
+using JalbeTra.Droid.Services.General;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+[assembly: Dependency(typeof(ImageCompression))]
+[assembly: Dependency(typeof(OpenStoreService))]
+[assembly: Dependency(typeof(ReadWrieExtStoragePermissionService))]
 
 namespace JalbeTra.Droid
 {
@@ -41,7 +52,7 @@ namespace JalbeTra.Droid
 namespace JalbeTra.Droid.Services.General
 {
 	/// <summary>Class used to compress images.</summary>
-	public partial class ImageCompression : global::JalbeTra.Contracts.General.IImageCompressionService
+	public partial class ImageCompression : IImageCompressionService
 	{
 		public byte[] Compress(byte[] data, int compressPercentage)
 		{
@@ -51,33 +62,33 @@ namespace JalbeTra.Droid.Services.General
 				{
 					// DecodeByteArray returns null for bytes it cannot decode, so the Compress
 					// call below would then throw. The decoded bitmap is released once compressed.
-					using global::Android.Graphics.Bitmap bitmap = global::Android.Graphics.BitmapFactory.DecodeByteArray(data, 0, data.Length);
-					using (global::System.IO.MemoryStream stream = new global::System.IO.MemoryStream())
+					using Bitmap bitmap = BitmapFactory.DecodeByteArray(data, 0, data.Length);
+					using (MemoryStream stream = new MemoryStream())
 					{
 						// Output is always JPEG whatever the input format; Android accepts quality
 						// 0 to 100 and ignores it for lossless formats only.
-						bitmap.Compress(global::Android.Graphics.Bitmap.CompressFormat.Jpeg, compressPercentage, stream);
+						bitmap.Compress(Bitmap.CompressFormat.Jpeg, compressPercentage, stream);
 						return stream.ToArray();
 					}
 				}
 				// Null input yields null rather than an empty array.
 				return null;
 			}
-			catch (global::System.Exception)
+			catch (Exception)
 			{
 				throw;
 			}
 		}
 	}
 	/// <summary>Service to open a store.</summary>
-	public partial class OpenStoreService : global::JalbeTra.Contracts.General.IOpenStoreService
+	public partial class OpenStoreService : IOpenStoreService
 	{
-		public async global::System.Threading.Tasks.Task OpenStore()
+		public async Task OpenStore()
 		{
-			await global::Xamarin.Essentials.Launcher.OpenAsync("https://play.google.com");
+			await Launcher.OpenAsync("https://play.google.com");
 		}
 	}
-	public partial class ReadWrieExtStoragePermissionService : global::Xamarin.Essentials.Permissions.BasePlatformPermission, global::JalbeTra.Contracts.General.IReadWriteExtStoragePermissionService
+	public partial class ReadWrieExtStoragePermissionService : Permissions.BasePlatformPermission, IReadWriteExtStoragePermissionService
 	{
 		public override (string androidPermission, bool isRuntime)[] RequiredPermissions
 		{
@@ -86,14 +97,14 @@ namespace JalbeTra.Droid.Services.General
 				// Every entry is a runtime permission, so each is requested from the user. Android 13
 				// replaced the storage permissions with the media-images one, so only the set that
 				// the device's Android version knows is asked for.
-				global::System.Collections.Generic.List<(string androidPermission, bool isRuntime)> permissions = new global::System.Collections.Generic.List<(string androidPermission, bool isRuntime)>();
-				if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.Tiramisu)
+				List<(string androidPermission, bool isRuntime)> permissions = new List<(string androidPermission, bool isRuntime)>();
+				if (Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
 				{
 					permissions.Add(("android.permission.READ_EXTERNAL_STORAGE", true));
 					permissions.Add(("android.permission.WRITE_EXTERNAL_STORAGE", true));
 				}
 				permissions.Add(("android.permission.CAMERA", true));
-				if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Tiramisu)
+				if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
 				{
 					permissions.Add(("android.permission.READ_MEDIA_IMAGES", true));
 				}
